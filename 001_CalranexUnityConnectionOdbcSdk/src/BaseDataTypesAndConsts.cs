@@ -77,20 +77,6 @@ namespace Calranex.UnityConnection.OdbcSdk
         Connected,		// Connection Completed
     }
 
-    //-------------------------------------------------
-    public enum DbParamType
-    {
-        Int,
-        Bool,
-        VarChar,
-        LVarChar,
-        NVarChar,
-        Long,
-        Char,
-        Short,  //Smallint
-        DateTime
-    }
-
     /// <summary>
     /// Object kinds that can own an extension.
     /// </summary>

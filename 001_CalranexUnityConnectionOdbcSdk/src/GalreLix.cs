@@ -13,15 +13,6 @@ using Calranex.UnityConnection.Utilities;
 
 namespace Calranex.UnityConnection.OdbcSdk
 {
-   public enum ObjectsTypesWithExtensions
-   {
-      Handler,
-      User,
-      PublicDistributionList,
-      Contact,
-      Location
-   };
-
    public enum DbParamType
    {
       Binary,
@@ -42,15 +33,14 @@ namespace Calranex.UnityConnection.OdbcSdk
       Serial,
       SmallInt,
       VarChar,
-      BigInt
-   };
-
-   public enum ConnectionStatus
-   {
-      LoginPending,
-      LoginFailed,
-      Connected,
-      OffLine
+      BigInt,
+      Bool,
+      LVarChar,
+      Long,
+      Short,  //Smallint
+      Guid,
+      ShortString,
+      String
    };
 
    public class UnityConnectionServerOdbcSdk : IDisposable
