@@ -514,11 +514,12 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
         {
             // Clean up the heading lables
             ExportCSVGrid.Columns["selected"].HeaderText = "";
-            // These names must match the columns of the bound table. "selected" is expected to
+            // These names must match the columns of the bound table, which come back in lower case;
+            // a grid column is found by its name in the same case. "selected" is expected to
             // exist, either from InitalizeMdbDataTable or from the column added after a query.
-            ExportCSVGrid.Columns["ALIAS"].HeaderText = @"Alias";
-            ExportCSVGrid.Columns["DTMFAccessID"].HeaderText = @"Extension";
-            ExportCSVGrid.Columns["DisplayName"].HeaderText = @"Display Name";
+            ExportCSVGrid.Columns["alias"].HeaderText = @"Alias";
+            ExportCSVGrid.Columns["dtmfaccessid"].HeaderText = @"Extension";
+            ExportCSVGrid.Columns["displayname"].HeaderText = @"Display Name";
             ExportCSVGrid.Columns["selected"].Frozen = true;
             ExportCSVGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             ExportCSVGrid.ColumnHeadersDefaultCellStyle.Font = new Font(ExportCSVGrid.Font, FontStyle.Bold);

@@ -375,7 +375,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             }
 
             if (textNewAlias.Enabled && !string.IsNullOrEmpty(textNewAlias.Text) &&
-                _dtSelectedUsersToUpdate.Select("New_Alias='"+textNewAlias.Text.Trim().Replace("'", "''")+"'").Length == 1)
+                _dtSelectedUsersToUpdate.Select("NewAlias='"+textNewAlias.Text.Trim().Replace("'", "''")+"'").Length == 1)
             {
                 MessageBox.Show("Conflict within new alias for subscriber.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 textNewAlias.Focus();
@@ -392,7 +392,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
                     extensionNumber = textNewExtension.Text.Substring(1, extensionLenght - 1);
                 }
 
-                if (_dtSelectedUsersToUpdate.Select("New_Extension LIKE '" + extensionNumber + "' OR New_Extension LIKE '+" + extensionNumber + "'").Length == 1)
+                if (_dtSelectedUsersToUpdate.Select("NewExtension LIKE '" + extensionNumber + "' OR NewExtension LIKE '+" + extensionNumber + "'").Length == 1)
                 {
                     MessageBox.Show("Conflict within new extension for subscriber.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     textNewExtension.Focus();
