@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -30,21 +29,18 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             CreateHandle();
         }
 
-        protected override void OnFormClosed(FormClosedEventArgs e)
+        /// <summary>
+        /// Closing the dialog destroys the handle; it is made again at once, so the same splash
+        /// serves the page's next load.
+        /// </summary>
+        public new DialogResult ShowDialog(IWin32Window owner)
         {
-            base.OnFormClosed(e);
-            // Closing the dialog destroys the handle; it is made again once the page is idle, so the
-            // same splash serves the page's next load.
-            Application.Idle += RecreateHandleWhenIdle;
-        }
-
-        private void RecreateHandleWhenIdle(object sender, EventArgs e)
-        {
-            Application.Idle -= RecreateHandleWhenIdle;
+            DialogResult result = base.ShowDialog(owner);
             if (!IsHandleCreated && !IsDisposed)
             {
                 CreateHandle();
             }
+            return result;
         }
     }
 }
