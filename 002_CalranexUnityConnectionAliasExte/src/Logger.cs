@@ -118,16 +118,13 @@ namespace Calranex.Utility
             _folder = Path.GetDirectoryName(Path.GetFullPath(pInputFilePath));
         }
 
-        public string LogFileName { get; private set; }
-
         /// <summary>
         /// Starts the log named pPrefix_[input file name].pExtension, replacing one from an earlier run.
         /// </summary>
         public void StartLogging(string pPrefix, string pInputFileName, string pExtension)
         {
             StopLogging();
-            LogFileName = Path.Combine(_folder, pPrefix + "_" + Path.GetFileNameWithoutExtension(pInputFileName) + "." + pExtension);
-            _logFile = new StreamWriter(LogFileName, false);
+            _logFile = new StreamWriter(Path.Combine(_folder, pPrefix + "_" + Path.GetFileNameWithoutExtension(pInputFileName) + "." + pExtension), false);
         }
 
         public void Log(string pText, bool pAddTimeStamp = true)

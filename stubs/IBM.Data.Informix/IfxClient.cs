@@ -23,7 +23,6 @@ namespace IBM.Data.Informix
     public class IfxError
     {
         public int NativeError { get; internal set; }
-        public string SQLState { get; internal set; }
         public string Message { get; internal set; }
     }
 
@@ -35,8 +34,7 @@ namespace IBM.Data.Informix
 
         internal IfxException(Exception inner) : base(inner.Message, inner)
         {
-            var postgres = inner as PostgresException;
-            Errors.Add(new IfxError { NativeError = NativeErrorOf(inner), SQLState = postgres?.SqlState ?? "", Message = inner.Message });
+            Errors.Add(new IfxError { NativeError = NativeErrorOf(inner), Message = inner.Message });
         }
 
         // -951 user/password refused, -329 database not found, -908 server not reachable, -206 unknown table.
@@ -72,8 +70,6 @@ namespace IBM.Data.Informix
     {
         internal readonly NpgsqlConnection Inner = new NpgsqlConnection();
         private string _connectionString = "";
-
-        public IfxConnection() { }
 
         public IfxConnection(string connectionString) { ConnectionString = connectionString; }
 
