@@ -413,12 +413,9 @@ namespace Calranex.UnityConnection.OdbcSdk
             ServerConnectionStatus = ConnectionStatus.Connected;
             DatabaseLastError = "";
 
-            // Here location properties are filled before InitVersionInfo runs, so the
-            // version-dependent branch in FillLocationProperties uses whatever version values are
-            // already stored.
-            FillLocationProperties();
-
             InitVersionInfo();
+
+            FillLocationProperties();
 
             if (_connectionStatusChangeEvent != null)
             {

@@ -481,12 +481,13 @@ namespace Calranex.UnityConnection.OdbcSdk
             try
             {
                 var reader = NewQuery(pQueryString, pParams).ExecuteReader();
-                pDataReader = reader;
                 if (pFailIfNoData && !reader.HasRows)
                 {
+                    reader.Close();
                     result.ErrorDetails = "No data returned";
                     return result;
                 }
+                pDataReader = reader;
             }
             catch (Exception ex)
             {

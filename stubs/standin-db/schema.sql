@@ -126,9 +126,11 @@ END $$ LANGUAGE plpgsql;
 
 -- The server's own rows: its location, schema version and configuration.
 INSERT INTO tbl_Location VALUES ('10000000-0000-0000-0000-000000000001', 'Local server', 'standin.local', 'localhost', 1),
-  ('10000000-0000-0000-0000-000000000002', 'Remote server', 'remote.standin.local', 'remote.standin.local', 0);
+  ('10000000-0000-0000-0000-000000000002', 'Remote server', 'remote.standin.local', 'remote.standin.local', 0),
+  ('10000000-0000-0000-0000-000000000003', 'Branch server', 'branch.standin.local', 'branch.standin.local', 0);
 INSERT INTO tbl_NetworkTopology VALUES ('10000000-0000-0000-0000-000000000001', '10000000-0000-0000-0000-000000000001'),
-  ('10000000-0000-0000-0000-000000000002', '10000000-0000-0000-0000-000000000001');
+  ('10000000-0000-0000-0000-000000000002', '10000000-0000-0000-0000-000000000001'),
+  ('10000000-0000-0000-0000-000000000003', '10000000-0000-0000-0000-000000000002');
 INSERT INTO tbl_SchemaInformation VALUES ('12.5.1.1000', 0), ('14.0.1.1000', 1);
 INSERT INTO tbl_Configuration VALUES ('System.SystemSetup.PlatformConfiguration.deployment', 'standalone'),
   ('System.SystemSetup.TUILanguages.Default', 'ENU'), ('System.SystemSetup.TUILanguages.Installed', 'ENU,ENG'),

@@ -50,6 +50,10 @@ namespace Calranex.UnityConnection.Tests
             Assert.True(done.Wait(20000));
             Assert.Equal(new List<ConnectionStatus> { ConnectionStatus.LoginPending, ConnectionStatus.Connected }, statuses);
             Assert.Equal("10000000-0000-0000-0000-000000000001", server.PrimaryLocationObjectId);
+            using (var blocking = StandIn.LoggedIn())
+            {
+                Assert.Equal(blocking.NeighborLocations, server.NeighborLocations);
+            }
             server.Dispose();
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using Calranex.UnityConnection.OdbcSdk;
+using IBM.Data.Informix;
 using Xunit;
 
 namespace Calranex.UnityConnection.Tests
@@ -95,6 +96,10 @@ namespace Calranex.UnityConnection.Tests
                 Assert.NotNull(table);
                 Assert.False(server.FillDataTableBlocking("SELECT * FROM no_such_view", out table).Successful);
                 Assert.NotNull(table);
+
+                IfxDataReader reader;
+                Assert.False(server.FillDataReaderInformix("SELECT Alias FROM vw_Alias WHERE Alias=?", out reader, true, "nobody").Successful);
+                Assert.True(server.GetCount("SELECT COUNT(*) FROM vw_Alias") > 0);
             }
         }
 
