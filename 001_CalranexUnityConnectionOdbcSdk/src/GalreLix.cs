@@ -264,6 +264,7 @@ namespace Calranex.UnityConnection.OdbcSdk
             result.ErrorDetails = $"Unable to resolve address via DNS: {pServerName} - make sure the host name/IP address is correct and that your DNS configuration is functioning correclty:{e.Message}";
             RaiseErrorEvent(result.ErrorDetails);
             result.Successful = false;
+            return result;
          }
 
          // The attach always targets the directory database, matching the initial

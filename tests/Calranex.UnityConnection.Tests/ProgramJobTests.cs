@@ -74,7 +74,7 @@ namespace Calranex.UnityConnection.Tests
                 Call(page, "ButtonLogin_Click");
                 Assert.Equal(2, answers.Texts.Count);
                 Assert.Contains("(-951)", answers.Texts[0]);
-                Assert.Contains("(-908)", answers.Texts[1]);
+                Assert.StartsWith("Unable to resolve address via DNS: no-such-server.invalid", answers.Texts[1]);
             }
             Assert.False(Field<GroupBox>(page, "groupBoxAction").Enabled);
 

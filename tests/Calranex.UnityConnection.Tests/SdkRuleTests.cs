@@ -74,7 +74,7 @@ namespace Calranex.UnityConnection.Tests
             Assert.Contains("(-951)", wrongPassword.ErrorDetails);
             var unknownServer = new UnityConnectionServerOdbcSdk("SdkTests").LoginDatabaseBlocking("no-such-server.invalid", StandIn.Login, StandIn.Password);
             Assert.False(unknownServer.Successful);
-            Assert.Contains("(-908)", unknownServer.ErrorDetails);
+            Assert.StartsWith("Unable to resolve address via DNS: no-such-server.invalid", unknownServer.ErrorDetails);
         }
 
         [Fact]
