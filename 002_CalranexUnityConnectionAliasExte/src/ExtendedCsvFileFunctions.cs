@@ -105,7 +105,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
                     // Rows rejected for missing old values go to a separate failure log, headed by
                     // the original column line.
                     objLoggingEx.StartLogging("PARSING_FAILURES", Path.GetFileName(pCsvFilePath), "CSV");
-                    objLoggingEx.Log("ERROR_REASON: " + csv.GetHeaderString(), false);
+                    objLoggingEx.Log("ERROR_REASON," + csv.GetHeaderString(), false);
                     
                     InitializedCsvDataTable();
                     DataRow[] drEmptyAliasCount;

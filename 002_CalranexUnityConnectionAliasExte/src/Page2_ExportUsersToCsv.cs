@@ -239,8 +239,8 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             var queryParams = new List<object>();
 
             buttonAddRowsToGrid.Enabled = false;
-            ExportCSVGrid.DataSource = null;
             checkSelectAll.Checked = false;
+            ExportCSVGrid.DataSource = null;
             checkSelectAll.Visible = false;
 
             // These case labels are the lower-cased combo items added in ReloadData. The labels
@@ -585,9 +585,9 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
         private string GenerateCsvFileName()
         {
-            // hh is the 12-hour hour, so 14:05:09 and 02:05:09 on the same day give the same
-            // suffix, 02_05_09. The existence check below handles a name that is already taken.
-            string sFileNameDateTime = string.Format("{0:yyMMdd_hh_mm_ss}", DateTime.Now);
+            // HH is the 24-hour hour, so 14:05:09 and 02:05:09 on the same day give different
+            // suffixes. The existence check below handles a name that is already taken.
+            string sFileNameDateTime = string.Format("{0:yyMMdd_HH_mm_ss}", DateTime.Now);
             string sFileName = "Users_" + GlobalItems.CurrentServer.DatabaseServerName + "_" + sFileNameDateTime.Trim() + ".CSV";
             CurrentCsvFileName = txtCSVFileLocation.Text.Trim() + sFileName;
 
@@ -741,46 +741,52 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
         /// </summary>
         private void AddUsersByExtensionRange(ulong pExtensionStart, ulong pExtensionEnd)
         { 
-            if (pExtensionEnd < pExtensionStart)
+            try
             {
-                Logger.Log("(error) invalid extension ranges passed to AddUsersbyExtensionRange on Page2_ExportUsersToCsv. Low=" + pExtensionStart + ", high=" +
-                    pExtensionEnd, true, true, false, false, false);
-                return;
-            }
-            InitalizeMdbDataTable();
-            checkSelectAll.Checked = false;
+                if (pExtensionEnd < pExtensionStart)
+                {
+                    Logger.Log("(error) invalid extension ranges passed to AddUsersbyExtensionRange on Page2_ExportUsersToCsv. Low=" + pExtensionStart + ", high=" +
+                        pExtensionEnd, true, true, false, false, false);
+                    return;
+                }
+                InitalizeMdbDataTable();
+                checkSelectAll.Checked = false;
 
-            // Get all the users in this CUC server
-            DataTable dtUsers;            
-            // This query has no join and no range filter. Every subscriber is fetched, and the
-            // range test is done in code.
-            if (!GlobalItems.CurrentServer.FillDataTableBlocking("SELECT ObjectID, DTMFAccessID FROM vw_Subscriber", out dtUsers, false).Successful)
-            {
-                Logger.Log("(error) fetching users for extension check in AddUsersByExtensionRange in " + GetType().Name + ":", true, true, false, false, false);
-                return;
-            }
-            // Add users to list if extension is within range
-            foreach (DataRow row in dtUsers.Rows)
-            {               
-                ulong iExtension;
+                // Get all the users in this CUC server
+                DataTable dtUsers;            
+                // This query has no join and no range filter. Every subscriber is fetched, and the
+                // range test is done in code.
+                if (!GlobalItems.CurrentServer.FillDataTableBlocking("SELECT ObjectID, DTMFAccessID FROM vw_Subscriber", out dtUsers, false).Successful)
+                {
+                    Logger.Log("(error) fetching users for extension check in AddUsersByExtensionRange in " + GetType().Name + ":", true, true, false, false, false);
+                    return;
+                }
+                // Add users to list if extension is within range
+                foreach (DataRow row in dtUsers.Rows)
+                {               
+                    ulong iExtension;
                 
-                // Extensions that do not parse as an unsigned number, such as ones with letters,
-                // are logged and skipped. Leading zeros are dropped, so "0100" compares as 100.
-                if (!ulong.TryParse(row["DTMFAccessID"].ToString(), out iExtension))
-                {
-                    Logger.Log("(error) converting extension to unsigned long in AddUserByExtensionRange on " + GetType().Name + ":" + row["DTMFAccessId"], true, true, false, false, false);
-                    continue;
+                    // Extensions that do not parse as an unsigned number, such as ones with letters,
+                    // are logged and skipped. Leading zeros are dropped, so "0100" compares as 100.
+                    if (!ulong.TryParse(row["DTMFAccessID"].ToString(), out iExtension))
+                    {
+                        Logger.Log("(error) converting extension to unsigned long in AddUserByExtensionRange on " + GetType().Name + ":" + row["DTMFAccessId"], true, true, false, false, false);
+                        continue;
+                    }
+                    // The comparison is numeric, not textual. For the range 100 to 200, "150" is
+                    // included and "1000" is not.
+                    if (iExtension <= pExtensionEnd && iExtension >= pExtensionStart)
+                    {
+                        AddSubscriberByObjectId(row["ObjectId"].ToString());
+                    }
                 }
-                // The comparison is numeric, not textual. For the range 100 to 200, "150" is
-                // included and "1000" is not.
-                if (iExtension <= pExtensionEnd && iExtension >= pExtensionStart)
-                {
-                    AddSubscriberByObjectId(row["ObjectId"].ToString());
-                }
-            }
 
-            dtUsers.Dispose();
-            CloseSplashOnMainThread();
+                dtUsers.Dispose();
+            }
+            finally
+            {
+                CloseSplashOnMainThread();
+            }
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
                 return;
             }
 
-            if (textNewExtension.Enabled && string.IsNullOrEmpty(textNewExtension.Text))
+            if (textNewExtension.Enabled && string.IsNullOrEmpty(textNewExtension.Text.Trim()))
             {
                 textNewExtension.Focus();
                 MessageBox.Show("You must enter a number as a new extension for subscriber.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -484,6 +484,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             _currentlySelectedObjectId = string.Empty;
             _currentSelectedPartitionObjectId = string.Empty;
             _currentOldAlias = string.Empty;
+            GlobalItems.CurrentServer.DebugEvents -= CurrentServerOnDebugEvents;
             // Clearing the default instance makes the next use of Default build a new page. That
             // new page runs Load again and re-checks the current CSV selection.
             _defaultInstance = null;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -146,7 +147,13 @@ namespace Calranex.UnityConnection.Tests
             page.Show();
             Assert.Equal(new[] { "alee", "bbrown", "jsmith", "mjones" }, LoadUsers(page, 0));
             Assert.Equal(new[] { "jsmith", "alee" }, LoadUsers(page, 1, "1001;20%"));
+            // With all rows ticked, the range load still adds its rows on the worker to an unbound table only.
+            Field<CheckBox>(page, "checkSelectAll").Checked = true;
+            var grid = Field<CustomDataGridView>(page, "ExportCSVGrid");
+            var addedWhileBound = false;
+            Field<DataTable>(page, "_mdbDataTable").RowChanged += (s, e) => addedWhileBound |= e.Action == DataRowAction.Add && grid.DataSource != null;
             Assert.Equal(new[] { "mjones", "bbrown", "alee" }, LoadUsers(page, 2, "", "1002", "2001"));
+            Assert.False(addedWhileBound);
             Assert.Equal(new[] { "bbrown", "mjones" }, LoadUsers(page, 3, "O"));
         }
 

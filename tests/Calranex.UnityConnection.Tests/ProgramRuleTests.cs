@@ -1,5 +1,6 @@
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Calranex.UnityConnection.AliasExtensionUpdate;
 using Xunit;
@@ -50,15 +51,27 @@ namespace Calranex.UnityConnection.Tests
                 Assert.Empty(LoadUsers(page, 2, "", "2000", "1000"));
                 Assert.Empty(LoadUsers(page, 2, "", "3000", "4000"));
                 Assert.Empty(LoadUsers(page, 3, "zz"));
+                // A range load whose query fails still closes its splash; the guard closes one left open.
+                GlobalItems.CurrentServer.LogoutBlocking();
+                var splashLeftOpen = false;
+                using (var guard = new Timer { Interval = 5000 })
+                {
+                    guard.Tick += (s, e) => { splashLeftOpen = true; Application.OpenForms.OfType<FrmSplashScreen>().ToList().ForEach(splash => splash.Close()); };
+                    guard.Start();
+                    Assert.Empty(LoadUsers(page, 2, "", "1000", "2000"));
+                }
+                Assert.False(splashLeftOpen);
                 Assert.Equal(new[]
                 {
                     "You must enter a search pattern (use semicolon(;) as a seperator) to search as an extension for subscribers.",
                     "Only numbers are allowed for the low extension range value.",
                     "The low extension value must be lower than the high extension value.",
                     "No subscriber found under specified extension range. Retry with another extension range.",
-                    "No subscribers found. Please retry with another value."
+                    "No subscribers found. Please retry with another value.",
+                    "No subscriber found under specified extension range. Retry with another extension range."
                 }, answers.Texts);
             }
+            LogIn();
             Assert.Equal(new[] { "bbrown" }, LoadUsers(page, 2, "", "1003", "1003"));
         }
 
