@@ -4,6 +4,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 stubs/standin-db/start.sh
-dotnet build 002_CalranexUnityConnectionAliasExte -c Release -v q -nologo
-cd 002_CalranexUnityConnectionAliasExte/bin/Release/net48
+dotnet build Calranex.UnityConnection.AliasExtensionUpdate -c Release -v q -nologo
+cd Calranex.UnityConnection.AliasExtensionUpdate/bin/Release/net48
 PATH="$OLDPWD/stubs/notepad:$PATH" MONO_IOMAP=all exec mono CalranexUnityConnectionAliasExtensionUpdate.exe
