@@ -1461,7 +1461,7 @@ namespace Calranex.UnityConnection.OdbcSdk
          }
 
          //split on the period
-         var splitString = tempProduct.Split(('.'.ToString().ToCharArray()));
+         var splitString = tempProduct.Split('.');
 
          //verify exactly three periods were found
          if (splitString.Length - 1 != 3)
@@ -1505,14 +1505,9 @@ namespace Calranex.UnityConnection.OdbcSdk
 
             //get build number from what is left over..
             tempProduct = splitString[3].Substring(0, indexOfEs - 1);
-            int tempBuild;
-            if (!Int32.TryParse(tempProduct, out tempBuild))
+            if (!Int32.TryParse(tempProduct, out _unityVersion.Build))
             {
                _unityVersion.Build = 0;
-            }
-            else
-            {
-               _unityVersion.Build = tempBuild;
             }
          }
          else if (splitString[3].Contains("TT"))
@@ -1528,14 +1523,9 @@ namespace Calranex.UnityConnection.OdbcSdk
 
             //get build number from what is left over..
             tempProduct = splitString[3].Substring(0, indexOfTt);
-            int tempBuild;
-            if (!int.TryParse(tempProduct, out tempBuild))
+            if (!int.TryParse(tempProduct, out _unityVersion.Build))
             {
                _unityVersion.Build = 0;
-            }
-            else
-            {
-               _unityVersion.Build = tempBuild;
             }
          }
          else
@@ -1718,9 +1708,7 @@ namespace Calranex.UnityConnection.OdbcSdk
                continue;
             }
 
-            var languageId = (int)languageName;
-
-            _installedLanguages.Add(languageId);
+            _installedLanguages.Add((int)languageName);
          }
       }
 
