@@ -268,7 +268,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             this.Name = "Page3_Conflicthandling";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Resolve New Alias And/Or Primary Extension Conflicts";
-            this.Load += new System.EventHandler(this.Page_3Conflicthandling_Load);
+            this.Load += new System.EventHandler(this.Page3_Conflicthandling_Load);
             this.grpUpdateBox.ResumeLayout(false);
             this.grpUpdateBox.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView)).EndInit();

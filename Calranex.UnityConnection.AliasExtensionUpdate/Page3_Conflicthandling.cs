@@ -105,7 +105,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             GlobalItems.FinalExit(false); //"F" form
         }
 
-        private void Page_3Conflicthandling_Load(object sender, EventArgs e)
+        private void Page3_Conflicthandling_Load(object sender, EventArgs e)
         {
             InitalizeDataTable();
 
@@ -266,14 +266,14 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             if (checkBoxDebugInfo.Checked)
             {
                 GlobalItems.CurrentServer.DebugMode = true;
-                Calranex.Utility.Logger.DebugMode = true;
+                Logger.DebugMode = true;
 
                 GlobalItems.CurrentServer.DebugEvents += CurrentServerOnDebugEvents;
             }
             else
             {
                 GlobalItems.CurrentServer.DebugMode = false;
-                Calranex.Utility.Logger.DebugMode = false;
+                Logger.DebugMode = false;
             }
 
             Logger.Log("*** Starting database updating process. ***", true, true);
@@ -282,22 +282,22 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             // skips that part. A failure is logged, and the loop moves on to the next row.
             foreach (DataGridViewRow row in dataGridView.Rows)
             {
-                string pOldAlias = row.Cells[TableColumnNames.OldAlias.ToString()].Value.ToString().Trim();
-                string pNewAlias = row.Cells[TableColumnNames.NewAlias.ToString()].Value.ToString().Trim();
-                string pNewExtension = row.Cells[TableColumnNames.NewExtension.ToString()].Value.ToString().Trim();
-                string pObjectId = row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString().Trim();
+                string oldAlias = row.Cells[TableColumnNames.OldAlias.ToString()].Value.ToString().Trim();
+                string newAlias = row.Cells[TableColumnNames.NewAlias.ToString()].Value.ToString().Trim();
+                string newExtension = row.Cells[TableColumnNames.NewExtension.ToString()].Value.ToString().Trim();
+                string objectId = row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString().Trim();
 
                 Logger.Log(string.Format("    Updating user with old alias={0} to new alias={1} and new extension={2}",
-                    pOldAlias, pNewAlias, pNewExtension), true, true);
+                    oldAlias, newAlias, newExtension), true, true);
 
-                if (!string.IsNullOrEmpty(pNewAlias))
+                if (!string.IsNullOrEmpty(newAlias))
                 {
-                    UpdateUserAlias(pObjectId, pNewAlias);
+                    UpdateUserAlias(objectId, newAlias);
                 }
 
-                if (!string.IsNullOrEmpty(pNewExtension))
+                if (!string.IsNullOrEmpty(newExtension))
                 {
-                    UpdateUserExtension(pObjectId, pNewExtension);
+                    UpdateUserExtension(objectId, newExtension);
                 }
             }
 
@@ -357,9 +357,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             // check the new alias and extension for all the data inside the main temporary data table
             if (textNewExtension.Text.StartsWith("+"))
             {
-                int pExtLength = textNewExtension.Text.Length;
-
-                if (textNewExtension.Text.Substring(1, pExtLength - 1).Any(oChar => !char.IsDigit(oChar)))
+                if (textNewExtension.Text.Substring(1).Any(oChar => !char.IsDigit(oChar)))
                 {
                     textNewExtension.Focus();
                     MessageBox.Show("Only numbers are allowed and '+E164' format for the new extension.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -388,8 +386,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
                 if (textNewExtension.Text.Trim().StartsWith("+"))
                 {
-                    var extensionLenght = textNewExtension.Text.Length;
-                    extensionNumber = textNewExtension.Text.Substring(1, extensionLenght - 1);
+                    extensionNumber = textNewExtension.Text.Substring(1);
                 }
 
                 if (_dtSelectedUsersToUpdate.Select("NewExtension LIKE '" + extensionNumber + "' OR NewExtension LIKE '+" + extensionNumber + "'").Length == 1)
@@ -401,38 +398,37 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             }
 
             // Removing '+' for +E164
-            int _pExtLength = textNewExtension.Text.Length;
             var clonePhoneNumberFormat = textNewExtension.Text;
 
 
             if (textNewExtension.Text.StartsWith("+"))
             {
-                textNewExtension.Text = textNewExtension.Text.Substring(1, _pExtLength - 1);
+                textNewExtension.Text = textNewExtension.Text.Substring(1);
             }
 
 
             string strError;
             string strErrorShort;
-            Page3_Conflicthandling.MatchType pMatch;
+            MatchType match;
             // The clash check excludes the selected user, so re-entering that user's current
             // values does not count as a clash.
             if (ConflictsInDatabase(textNewExtension.Text, _currentSelectedPartitionObjectId, textNewAlias.Text,
                 _currentlySelectedObjectId, out strError, out strErrorShort))
             {
-                pMatch = MatchType.Conflict;
+                match = MatchType.Conflict;
                 textNewExtension.Text = clonePhoneNumberFormat;
 
                 MessageBox.Show("The new value conflicts:" + strErrorShort);
             }
             else
             {
-                pMatch = MatchType.New;
+                match = MatchType.New;
             }
 
             textNewExtension.Text = clonePhoneNumberFormat;
 
             // On a conflict nothing in the grid changes, and the row stays marked Conflict.
-            switch (pMatch)
+            switch (match)
             {
                 case MatchType.New:
                     // change the values for this row now
@@ -533,21 +529,21 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
                 return;
             }
 
-            string pOldSmtpAddress = createdDataTable.Rows[0]["SmtpAddress"].ToString();
-            string pAliasObjectId = (createdDataTable.Rows[0]["objectId"].ToString());
+            string oldSmtpAddress = createdDataTable.Rows[0]["SmtpAddress"].ToString();
+            string aliasObjectId = createdDataTable.Rows[0]["objectId"].ToString();
 
-            Logger.Log("    User's old SMTP address=" + pOldSmtpAddress, true, true);
+            Logger.Log("    User's old SMTP address=" + oldSmtpAddress, true, true);
 
             // '@' would make a second at-sign in the address, so it is replaced by '_' before the
             // domain is appended.
-            string pNewSmtpAddress = pAlias.Replace("@", "_") + "@" + DomainName;
+            string newSmtpAddress = pAlias.Replace("@", "_") + "@" + DomainName;
 
-            Logger.Log("    Users' new SMTP address=" + pNewSmtpAddress, true, true);
+            Logger.Log("    Users' new SMTP address=" + newSmtpAddress, true, true);
 
 
 
             GlobalItems.CurrentServer.StartNewCommand("csp_AliasModify", true);
-            GlobalItems.CurrentServer.AddCommandParam("pObjectId", DbParamType.Guid, pAliasObjectId);
+            GlobalItems.CurrentServer.AddCommandParam("pObjectId", DbParamType.Guid, aliasObjectId);
 
             if (checkBoxUseLowerCaseForAlias.Checked)
             {
@@ -560,7 +556,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
             // The SMTP address is always lower-cased. The checkbox only controls the case of the
             // alias itself.
-            GlobalItems.CurrentServer.AddCommandParam("pSmtpAddress", DbParamType.String, pNewSmtpAddress.ToLower());
+            GlobalItems.CurrentServer.AddCommandParam("pSmtpAddress", DbParamType.String, newSmtpAddress.ToLower());
             result = GlobalItems.CurrentServer.ExecuteProc();
             if (!result.Successful)
             {
@@ -572,7 +568,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
             GlobalItems.CurrentServer.StartNewCommand("csp_SmtpProxyAddressCreate", true);
             GlobalItems.CurrentServer.AddCommandParam("pObject_GlobalUserObjectId", DbParamType.Guid, pObjectId);
-            GlobalItems.CurrentServer.AddCommandParam("pSmtpAddress", DbParamType.String, pOldSmtpAddress.ToLower());
+            GlobalItems.CurrentServer.AddCommandParam("pSmtpAddress", DbParamType.String, oldSmtpAddress.ToLower());
             // With this flag set, a proxy that already exists is not an error, so running the same
             // CSV again does not log a failure here.
             GlobalItems.CurrentServer.AddCommandParam("pNoOpIfAlreadyExists", DbParamType.Bool, 1);
@@ -612,7 +608,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             GlobalItems.CurrentServer.StartNewCommand("csp_DtmfAccessIdModify", true);
             GlobalItems.CurrentServer.AddCommandParam("pObjectId", DbParamType.Guid, sidAccessId);
             GlobalItems.CurrentServer.AddCommandParam("pDtmfAccessId", DbParamType.ShortString, pDtmfAccessId);
-            DbFetchResult result = GlobalItems.CurrentServer.ExecuteProc(); ;
+            DbFetchResult result = GlobalItems.CurrentServer.ExecuteProc();
             if (!result.Successful)
             {
                 Logger.Log("(error) updating DTMFAccessId in UpdateUserExension on Page3_ConflictHandling.cs: " + result, true, true);
@@ -817,25 +813,23 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             {
                 string strError;
                 string strErrorShort;
-                Page3_Conflicthandling.MatchType match;
-
-                var _pExtLength = userObjectDetail.New_Extension.Length;
+                MatchType match;
 
                 var clonePhoneNumberFormat = userObjectDetail.New_Extension;
                 // The '+' is removed only for the server check and restored before the row is
                 // added, so the grid shows the number as given in the CSV.
                 if (userObjectDetail.New_Extension.StartsWith("+"))
                 {
-                    userObjectDetail.New_Extension = userObjectDetail.New_Extension.Substring(1, _pExtLength - 1);
+                    userObjectDetail.New_Extension = userObjectDetail.New_Extension.Substring(1);
                 }
 
                 if (ConflictsInDatabase(userObjectDetail.New_Extension, userObjectDetail.PartitionObjectID, userObjectDetail.New_Alias, userObjectDetail.ObjectID, out strError, out strErrorShort))
                 {
-                    match = Page3_Conflicthandling.MatchType.Conflict;
+                    match = MatchType.Conflict;
                 }
                 else
                 {
-                    match = Page3_Conflicthandling.MatchType.New;
+                    match = MatchType.New;
                 }
 
                 userObjectDetail.New_Extension = clonePhoneNumberFormat;
@@ -850,7 +844,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
         /// Any match type other than New is recorded as Conflict. If an exception occurs, it is
         /// logged and the row may be left partly filled.
         /// </summary>
-        private void AddUserToGrid(string pOldAlias, string pNewAlias, string pOldExtension, string pNewExtension, string pObjectId, string pPartitionObjectId, string pDisplayName, string pOverwriteDescription, Page3_Conflicthandling.MatchType pMatchType)
+        private void AddUserToGrid(string pOldAlias, string pNewAlias, string pOldExtension, string pNewExtension, string pObjectId, string pPartitionObjectId, string pDisplayName, string pOverwriteDescription, MatchType pMatchType)
         {
             try
             {
@@ -882,7 +876,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
                 switch (pMatchType)
                 {
-                    case Page3_Conflicthandling.MatchType.New:
+                    case MatchType.New:
                         row[TableColumnNames.Status.ToString()] = RowState.New;
 
                         Logger.Log("Status: New", true, true);
