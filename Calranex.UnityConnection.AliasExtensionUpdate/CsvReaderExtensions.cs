@@ -10,17 +10,17 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
     {
         public static string GetCurrentRecord(this CsvReader pCsvreader)
         {
-            string strHeader = "";
+            string strRecord = "";
 
             for (int y = 0; y < pCsvreader.FieldCount; y++)
             {
-                strHeader += pCsvreader[y] + ",";
+                strRecord += pCsvreader[y] + ",";
             }
 
-            if (strHeader.Length > 0)
-                strHeader = strHeader.TrimEnd(',');
+            if (strRecord.Length > 0)
+                strRecord = strRecord.TrimEnd(',');
 
-            return strHeader;
+            return strRecord;
         }
 
         /// <summary>

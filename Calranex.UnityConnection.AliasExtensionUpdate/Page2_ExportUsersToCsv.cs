@@ -180,7 +180,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
 
             
             // Reads the ticks from the grid cells, not from the bound table.
-            if (IsAtLeastOneItemSelectedForRestore())
+            if (IsAtLeastOneItemSelectedForExport())
             {
                 GetSelectedRecords();
             }
@@ -264,10 +264,9 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
                     sSortField = "DTMFAccessId";
                     
                     // Create user input extension strings with semicolon ";" as seperator and get count 
-                    int iCountExtension = textGeneric.Text.Trim().Split(';').Length; 
                     var extensionPattern = textGeneric.Text.Trim().Split(';'); 
                     string sWhereExtensionGuts = "(";
-                    int iCount = iCountExtension;
+                    int iCount = extensionPattern.Length;
                     foreach (string extension in extensionPattern)
                     {
                         // iCount starts at the pattern count and is decremented after each
@@ -548,7 +547,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             Cursor = Cursors.Default;
         }
 
-        public bool IsAtLeastOneItemSelectedForRestore()
+        public bool IsAtLeastOneItemSelectedForExport()
         {
             return ExportCSVGrid.Rows.Cast<DataGridViewRow>().Any(oRow => oRow.Cells["selected"].Value.Equals(true));
         }
@@ -795,7 +794,7 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
         /// </summary>
         private bool AddSubscriberByObjectId(string pSubscriberObjectId)
         {
-            bool myAddSubscriberByObjectIdReturn = false;
+            bool subscriberAdded = false;
 
             if (String.IsNullOrEmpty(pSubscriberObjectId))
             {
@@ -825,11 +824,11 @@ namespace Calranex.UnityConnection.AliasExtensionUpdate
             {
                 DataRow row = dtUsers.Rows[0];
                 AddUserToGrid(row["Alias"].ToString(), row["DTMFAccessID"].ToString(), row["DisplayName"].ToString(), pSubscriberObjectId);
-                myAddSubscriberByObjectIdReturn = true;
+                subscriberAdded = true;
             }
 
             dtUsers.Dispose();
-            return myAddSubscriberByObjectIdReturn;
+            return subscriberAdded;
         }
 
         private void AddUserToGrid(string pAlias, string pExtension, string pDisplayName, string pObjectId)
